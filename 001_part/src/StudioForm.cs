@@ -18,6 +18,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using ScriptPortal.Vegas;
+using Region=ScriptPortal.Vegas.Region;
 using SilenceCutTools;
 using System.Diagnostics;
 
@@ -58,7 +59,7 @@ public class StudioForm : Form {
     /// The summary label is skipped here because UpdateSummary rebuilds it from the count and total
     /// rather than from a stored text.
     /// </summary>
-    private void ApplyLanguage(){DalvoLor.L.Korean=!english;Text=T("DalvoLor Silence Cut Pro · v1.0.0");foreach(var pair in textBindings)if(pair.Key!=summary)pair.Key.Text=T(pair.Value);string[] cols={"구간","시작 (초)","끝 (초)","길이 (초)"};
+    private void ApplyLanguage(){DalvoLor.Localization.Korean=!english;Text=T("DalvoLor Silence Cut Pro · v1.0.0");foreach(var pair in textBindings)if(pair.Key!=summary)pair.Key.Text=T(pair.Value);string[] cols={"구간","시작 (초)","끝 (초)","길이 (초)"};
         // Row titles come from the label part of each item's Tag, which stores
         // label|position|length.
         for(int c=0;c<cols.Length;c++)list.Columns[c].Text=T(cols[c]);for(int i=0;i<list.Items.Count;i++)if(list.Items[i].Tag is string)list.Items[i].Text=DisplayRegion(((string)list.Items[i].Tag).Split('|')[0]);UpdateSummary();list.Invalidate();foreach(Control c in settings.Controls)if(c is BlueSlider)c.AccessibleName=T("설정 조절");}

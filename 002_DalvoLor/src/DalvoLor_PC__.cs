@@ -266,7 +266,7 @@ static class Localization {
     /// value of several keys, the first pair found in enumeration order decides which Korean text
     /// comes back. Each call scans the whole table.
     /// </summary>
-    static string SwitchText(string text){ foreach(KeyValuePair<string,string> p in English) if(text==p.Key||text==p.Value) return Korean?p.Key:p.Value; return text; }
+    internal static string SwitchText(string text){ foreach(KeyValuePair<string,string> p in English) if(text==p.Key||text==p.Value) return Korean?p.Key:p.Value; return text; }
     /// <summary>
     /// TextBox and ComboBox texts are skipped so user input and the current selection are not
     /// overwritten, but their children are still visited. ComboBox item lists are never changed
