@@ -25,7 +25,7 @@ public static class VegasHost {
     /// As VEGAS does: every public ICustomCommandModule in the extension's DLL is created and handed
     /// the Vegas object, and its commands are invoked as if picked from Tools > Extensions.
     /// </summary>
-    public static void Open(Vegas vegas){Assembly extension=Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(typeof(VegasHost).Assembly.Location),"DalvoLor.SilenceCutPro.dll"));
+    public static void Open(Vegas vegas){Assembly extension=Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,"DalvoLor.SilenceCutPro.dll"));
         foreach(Type t in extension.GetExportedTypes())if(typeof(ICustomCommandModule).IsAssignableFrom(t)){ICustomCommandModule module=(ICustomCommandModule)Activator.CreateInstance(t);module.InitializeModule(vegas);foreach(CustomCommand c in module.GetCustomCommands())c.Invoke();}}
     /// <summary>
     /// The data chunk's size over the fmt chunk's bytes per second; other chunks are skipped.
