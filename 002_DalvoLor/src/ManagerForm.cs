@@ -21,7 +21,7 @@ public class ManagerForm : Form {
     private Label status;private TextBox purchase,transfer;private Button cancelInstall;private CancellationTokenSource downloadCancel;private bool busy;private string[] statusParts;
     private static string T(string text){return Localization.Translate(text);}
     public ManagerForm(){
-        Text=T("DalvoLor Silence Cut Pro · 체험 / 정식 인증 · 1.3.1");BackColor=bg;ForeColor=Color.White;Font=new Font("Malgun Gothic",12,FontStyle.Regular,GraphicsUnit.Pixel);AutoScaleMode=AutoScaleMode.None;ClientSize=new Size(600,560);FormBorderStyle=FormBorderStyle.FixedSingle;MaximizeBox=false;StartPosition=FormStartPosition.CenterScreen;
+        Text=T("DalvoLor Silence Cut Pro · 체험 / 정식 인증 · 1.3.1");BackColor=bg;ForeColor=Color.White;Font=new Font("Malgun Gothic",12,FontStyle.Regular,GraphicsUnit.Pixel);AutoScaleMode=AutoScaleMode.None;ClientSize=new Size(600,530);FormBorderStyle=FormBorderStyle.FixedSingle;MaximizeBox=false;StartPosition=FormStartPosition.CenterScreen;
         LabelAt("첫 실행 PC가 자동 등록됩니다. 키나 비밀번호 입력은 없습니다.\n인터넷 연결이 필요합니다.",20,14,560,40,muted);
         ButtonAt("자동 인증 / 상태 확인",20,60,270,40,(s,e)=>Ask("status",null),true);ButtonAt("이 PC 인증 해제",310,60,270,40,(s,e)=>{if(Confirm("이 PC의 사용을 해제할까요? 기존 ZIP은 무효가 됩니다.\n해제 후 표시되는 새 다운로드 링크를 새 PC에서 사용하세요.","PC 인증 해제"))Ask("deactivate",null);},false);
         status=LabelAt("",20,112,560,62,Color.White);Say("인증을 확인하려면 위 버튼을 누르세요.");
