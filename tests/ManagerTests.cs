@@ -25,7 +25,7 @@ public class ManagerTests {
     [Fact] public void OpensInTheSavedLanguageAndSwitches(){
         using(ManagerForm m=Open("ko")){Assert.Equal("DalvoLor Silence Cut Pro · 체험 / 정식 인증 · 1.3.1",m.Text);Assert.EndsWith(" 링크를 직접 복사해 보관하세요.",Click(m,"이전용 링크 복사"));
             Support.Find<ComboBox>(m,"한국어").SelectedIndex=1;
-            Assert.Equal("DalvoLor Silence Cut Pro · Activation · 1.4.0",m.Text);Assert.NotNull(Support.Find<Button>(m,"Activate / Check Status"));Assert.EndsWith(" Copy and save the link yourself.",Status(m));
+            Assert.Equal("DalvoLor Silence Cut Pro · Activation · 1.3.1",m.Text);Assert.NotNull(Support.Find<Button>(m,"Activate / Check Status"));Assert.EndsWith(" Copy and save the link yourself.",Status(m));
             Assert.Equal("en",File.ReadAllText(Localization.FilePath));}
     }
     /// <summary>

@@ -71,7 +71,7 @@ public static class UiStrings {
         {"현재 기준에 맞는 침묵이 없습니다. -40 dB보다 -30 dB가 더 많은 소리를 침묵으로 봅니다. 최소 침묵 시간을 줄여보세요. 원본 오디오를 분석하므로 VEGAS 볼륨과 FX는 반영되지 않습니다.","No silence meets the current settings. -30 dB includes more audio as silence than -40 dB. Try a shorter minimum duration. Analysis uses the source audio, without VEGAS volume changes or FX."},
         {"탐지 결과 0개 · 기존 Region을 유지했습니다.","No regions found · Existing regions were preserved."},
         {"탐지 결과 안내","Analysis results"},
-        {"DalvoLor Silence Cut Pro · v0.7","DalvoLor Silence Cut Pro · Preview 0.6"},
+        {"DalvoLor Silence Cut Pro · v0.7","DalvoLor Silence Cut Pro · v0.7"},
         {"01   탐지 설정","01   Detection settings"},
         {"02   침묵 구간 확인","02   Review silent regions"},
         {"침묵 기준 (dB)","Silence threshold (dB)"},

@@ -50,7 +50,7 @@ static class Localization {
     /// "FFmpeg 설치".
     /// </summary>
     internal static readonly Dictionary<string,string> English = new Dictionary<string,string>() {
-        {"DalvoLor Silence Cut Pro · 체험 / 정식 인증 · 1.3.1","DalvoLor Silence Cut Pro · Activation · 1.4.0"},
+        {"DalvoLor Silence Cut Pro · 체험 / 정식 인증 · 1.3.1","DalvoLor Silence Cut Pro · Activation · 1.3.1"},
         {"첫 실행 PC가 자동 등록됩니다. 키나 비밀번호 입력은 없습니다.\n인터넷 연결이 필요합니다.","Your PC is registered automatically. No key or password is needed.\nAn internet connection is required."},
         {"자동 인증 / 상태 확인","Activate / Check Status"},
         {"이 PC 인증 해제","Deactivate This PC"},
@@ -93,7 +93,7 @@ static class Localization {
         {"무료 체험 인증 완료 / Trial active\n남은 시간: ","Trial active\nTime remaining: "},
         {"분. VEGAS에서 DLL을 실행하세요."," minutes. Run the DLL in VEGAS."},
         {"정식 인증이 확인되었습니다. VEGAS에서 온라인 DLL을 실행하세요.","Your full license is active. Run the online DLL in VEGAS."},
-        {"DalvoLor_멀티캠싱크 2.1.1","DalvoLor Silence Cut Pro 1.4.0"},
+        {"DalvoLor_멀티캠싱크 2.1.1","DalvoLor MultiCam Sync 2.1.1"},
         {"카메라들의 오디오를 각각 하나씩, 2개 이상 선택하세요. 영상이 함께 선택돼도 괜찮습니다.","Select at least two audio events, one per camera. Video events may also be selected."},
         {"지원 범위 밖의 프로젝트 프레임레이트입니다.","The project frame rate is outside the supported range."},
         {"영상과 해당 내장 오디오를 G로 그룹으로 묶으세요.","Press G to group each video with its camera audio."},
@@ -124,7 +124,7 @@ static class Localization {
         {"활성 테이크가 오디오가 아닙니다.","The active take is not audio."},
         {"오디오 이벤트는 20초 이상, 테이크 오프셋은 0 이상이어야 합니다.","Audio events must be at least 20 seconds long, with a non-negative take offset."},
         {"원본 끝을 넘는 반복/루프 이벤트는 지원하지 않습니다.","Looped events extending beyond the source are not supported."},
-        {"DalvoLor 멀티캠싱크 2.1.1 — ","DalvoLor Silence Cut Pro 1.4.0 — "},
+        {"DalvoLor 멀티캠싱크 2.1.1 — ","DalvoLor MultiCam Sync 2.1.1 — "},
         {"개 선택"," selected"},
         {"어느 카메라에 맞출까요? 아래에서 소리 기준을 하나 고르세요.\n고른 기준은 그대로 두고, 나머지 카메라를 모두 맞춥니다. 외장 마이크가 있는 캠을 권장합니다.",
             "Choose the reference audio below. It stays in place while the other cameras move.\nA camera recorded with an external microphone is recommended as the reference."},
@@ -182,7 +182,7 @@ static class Localization {
         {"안전한 인증 서버 주소가 아닙니다.","The activation server address is not secure."},
         {"인증에 실패했습니다.","Activation failed."},
         {"인증 서버에 연결할 수 없습니다. 인터넷 연결을 확인하세요. 인증 없이 탐지나 편집을 실행하지 않습니다.",
-            "Cannot connect to the activation server. Check your internet connection. Sync requires activation."},
+            "Cannot connect to the activation server. Check your internet connection. Analysis and editing do not run without activation."},
         {"인증 서버 응답이 너무 큽니다.","The activation server response is too large."},
         {"다운로드 파일 검증에 실패했습니다. 설치하지 않았습니다. 다시 시도하세요.","Download verification failed. Nothing was installed. Please try again."},
         {"파일 확인 및 설치 중…","Verifying and installing files..."},
