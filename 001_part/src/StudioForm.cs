@@ -161,7 +161,7 @@ public class StudioForm : Form {
             // An existing ffmpeg.exe is not downloaded again. Instead its hash must equal the
             // fixed string, otherwise the install fails. Otherwise it is installed with percent
             // progress and the cancel token.
-            await Task.Run(()=>{if(File.Exists(target)){if(SilenceCutTools.FFmpegSetup.HashFile(target)!="3256173f3f8bffd7df12227c68adf68025edb1832273a9530688a7bb1ed8edec")throw new Exception(T("기존 FFmpeg 파일 검증에 실패했습니다. 찾기 버튼으로 사용할 파일을 선택하세요."));}else SilenceCutTools.FFmpegSetup.Install(folder,delegate(int pct,string message){progress.Report(message+" ("+pct+"%)");},token);});
+            await Task.Run(()=>{if(File.Exists(target)){if(SilenceCutTools.FFmpegSetup.HashFile(target)!=SilenceCutTools.FFmpegSetup.ExeHash)throw new Exception(T("기존 FFmpeg 파일 검증에 실패했습니다. 찾기 버튼으로 사용할 파일을 선택하세요."));}else SilenceCutTools.FFmpegSetup.Install(folder,delegate(int pct,string message){progress.Report(message+" ("+pct+"%)");},token);});
             ffmpeg.Text=target;SavePrefs();SetText(status,"FFmpeg 설치 완료. 침묵 탐지를 시작할 수 있습니다.");}
         catch(Exception e){if(cancelled)SetText(status,"FFmpeg 설치를 취소했습니다.");else Error(e);}
         finally{downloadCancel.Dispose();downloadCancel=null;busy=false;if(!IsDisposed){installFFmpeg.Enabled=true;browseFFmpeg.Enabled=true;language.Enabled=true;settings.Enabled=true;detect.Enabled=true;actions.Enabled=regions.Count>0;ffmpeg.Enabled=true;cancel.Visible=false;SetText(cancel,"탐지 취소");}}}

@@ -1,7 +1,7 @@
 /*
  * Installs ffmpeg.exe for the silence window and the manager. It downloads the FFmpeg 9.0.2 GPL build
  * from Gyan's GitHub release with percent progress and a cancel token, takes bin/ffmpeg.exe out of
- * the ZIP, checks its SHA-256 against the one StudioForm checks, and only then moves it into the
+ * the ZIP, checks its SHA-256 against ExeHash, and only then moves it into the
  * folder, never over a file already there. Every message passes through Translate.
  */
 using System;
@@ -22,7 +22,11 @@ public static class FFmpegSetup {
     /// The release ZIP. Any address WebRequest takes works, so a test points it at a ZIP of its own.
     /// </summary>
     public static string Url="https://github.com/GyanD/codexffmpeg/releases/download/9.0.2/ffmpeg-9.0.2-full_build.zip";
-    const string ExeHash="3256173f3f8bffd7df12227c68adf68025edb1832273a9530688a7bb1ed8edec";
+    /// <summary>
+    /// The SHA-256 of the release's ffmpeg.exe; StudioForm checks an ffmpeg.exe already in the folder
+    /// against it too.
+    /// </summary>
+    public const string ExeHash="3256173f3f8bffd7df12227c68adf68025edb1832273a9530688a7bb1ed8edec";
     /// <summary>
     /// SHA-256 as lowercase hex.
     /// </summary>
