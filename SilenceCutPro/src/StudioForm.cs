@@ -204,7 +204,7 @@ public class StudioForm : Form {
         // Times are shown in seconds. A Region at 12.5 s lasting 0.75 s shows 12.500, 13.250 and
         // 0.750, and its length is added to the summary total.
         regions=engine.GetSilenceRegions(vegas);list.Items.Clear();double total=0;foreach(Region r in regions){double s=r.Position.ToMilliseconds()/1000,l=r.Length.ToMilliseconds()/1000;total+=l;var item=new ListViewItem(new[]{DisplayRegion(r.Label),s.ToString("0.000"),(s+l).ToString("0.000"),l.ToString("0.000")});item.Tag=r.Label+"|"+r.Position+"|"+r.Length;item.Checked=oldChecked.Contains((string)item.Tag);list.Items.Add(item);}summaryTotal=total;UpdateSummary();actions.Enabled=regions.Count>0;}
-    private async void Detect(){SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());if(vegas==null||busy)return;double length=0,offset=0,start=0,protect=0;string stamp=null,args,exe,mediaPath=null;List<SilenceSpan> raw=null,usable=null;try{
+    private async void Detect(){SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());if(vegas==null||busy)return;double length=0,offset=0,start=0,protect=0;string stamp=null,args,exe,mediaPath=null;List<SilenceSpan> usable=null,raw=null;try{
             // Inside the host call the code takes the stamp and validates the event. It must be
             // one selected audio event with an existing source file, run at normal speed, and lie
             // inside its source. With offset 2 s, length 10 s and a stream of 11.5 s, 12 exceeds
@@ -219,7 +219,7 @@ public class StudioForm : Form {
             // Parsing twice, without and with protection, tells apart "no silence at all" and
             // "silence found but protection left nothing", and the dialog text follows which case
             // applies. Existing Regions are kept in both cases.
-            if(IsDisposed)return;if(cancelled){SetText(status,"탐지를 취소했습니다. 기존 Region을 유지했습니다.");return;}usable=Detection.Parse(output,length,0);raw=Detection.Parse(output,length,protect);if(raw.Count==0){string reason=usable.Count>0?T("침묵은 찾았지만 앞뒤 보호 시간을 적용하면 남는 구간이 없습니다. 보호 시간을 줄이거나 더 긴 침묵을 사용하세요."):T("현재 기준에 맞는 침묵이 없습니다. -40 dB보다 -30 dB가 더 많은 소리를 침묵으로 봅니다. 최소 침묵 시간을 줄여보세요. 원본 오디오를 분석하므로 VEGAS 볼륨과 FX는 반영되지 않습니다.");SetText(status,"탐지 결과 0개 · 기존 Region을 유지했습니다.");Prompt(reason,T("탐지 결과 안내"),false);return;}
+            if(IsDisposed)return;if(cancelled){SetText(status,"탐지를 취소했습니다. 기존 Region을 유지했습니다.");return;}raw=Detection.Parse(output,length,0);usable=Detection.Parse(output,length,protect);if(usable.Count==0){string reason=raw.Count>0?T("침묵은 찾았지만 앞뒤 보호 시간을 적용하면 남는 구간이 없습니다. 보호 시간을 줄이거나 더 긴 침묵을 사용하세요."):T("현재 기준에 맞는 침묵이 없습니다. -40 dB보다 -30 dB가 더 많은 소리를 침묵으로 봅니다. 최소 침묵 시간을 줄여보세요. 원본 오디오를 분석하므로 VEGAS 볼륨과 FX는 반영되지 않습니다.");SetText(status,"탐지 결과 0개 · 기존 Region을 유지했습니다.");Prompt(reason,T("탐지 결과 안내"),false);return;}
             // The stamp taken before analysis must still match, so spans are never placed on a
             // timeline that moved during the run.
             await InVegas(delegate{DalvoLor.Activation.Ensure();if(stamp!=TimelineStamp())throw new Exception(T("분석 중 타임라인이 변경되었습니다. 결과를 적용하지 않았습니다. 다시 탐지해주세요."));
@@ -236,7 +236,7 @@ public class StudioForm : Form {
                         // Span times are relative to the event, so the event start is added. With
                         // the event at 30 s, a span from 1.2 to 2.0 becomes a Region at 31.2 s
                         // lasting 0.8 s, named "침묵 01", "침묵 02" and so on in order.
-                        foreach(SilenceSpan span in raw)
+                        foreach(SilenceSpan span in usable)
                             vegas.Project.Regions.Add(new Region(
                                 Timecode.FromSeconds(start+span.Start),
                                 Timecode.FromSeconds(span.End-span.Start),
@@ -273,11 +273,11 @@ public class StudioForm : Form {
                 // also blocks if it starts at or after a Region's end, because such events would
                 // be moved.
                 foreach(Track t in vegas.Project.Tracks)foreach(TrackEvent e in t.Events)if(e.Locked)foreach(Region r in selected)if((e.Start<r.Position+r.Length && e.End>r.Position) || (mode==3 && e.Start>=r.Position+r.Length))throw new Exception(T("편집 범위에 잠긴 이벤트가 있습니다. 잠금을 해제한 후 실행해주세요."));
-                string mode2=mode==3?T("삭제한 시간만큼 모든 트랙의 뒤쪽 이벤트를 당깁니다.\n일반 마커·Region 및 트랙 자동화는 이동하지 않습니다."):T("빈 공간은 유지합니다.");
+                string modeText=mode==3?T("삭제한 시간만큼 모든 트랙의 뒤쪽 이벤트를 당깁니다.\n일반 마커·Region 및 트랙 자동화는 이동하지 않습니다."):T("빈 공간은 유지합니다.");
                 // The project and stamp are captured before the modal prompt, then compared after
                 // it, so edits made while the dialog was open cancel the run.
                 Project beforeProject=vegas.Project;string beforeStamp=TimelineStamp();
-                if(Prompt(selected.Count+T("개 구간을 모든 트랙에서 삭제합니다.\n")+mode2+T("\n\n복사한 프로젝트에서 먼저 테스트하세요. 실행할까요?"),T("편집 확인"),true)!=DialogResult.Yes)return;
+                if(Prompt(selected.Count+T("개 구간을 모든 트랙에서 삭제합니다.\n")+modeText+T("\n\n복사한 프로젝트에서 먼저 테스트하세요. 실행할까요?"),T("편집 확인"),true)!=DialogResult.Yes)return;
                 if(!object.Equals(beforeProject,vegas.Project)||beforeStamp!=TimelineStamp())throw new Exception(T("분석 중 타임라인이 변경되었습니다. 결과를 적용하지 않았습니다. 다시 탐지해주세요."));DalvoLor.Activation.Ensure();
                 // Deleting from the last Region backwards means closing a gap never moves the
                 // Regions that are still waiting to be processed.
